@@ -52,5 +52,7 @@ public class AudioController : MonoBehaviour
         // Requires child objects named "Effect" and "Bgm", each with an AudioSource.
         effectSource = transform.Find("Effect").GetComponent<AudioSource>();
         bgmSource = transform.Find("Bgm").GetComponent<AudioSource>();
+        // The game opens on the main menu, so its music starts as soon as the sources are found.
+        PlayAudio(BgmClip.menu);
     }
 }

@@ -99,6 +99,7 @@ public class GameUI : MonoBehaviour
         diePanel.SetActive(false);
         mainMenu.SetActive(true);
         AudioController.audioController.Stop();
+        AudioController.audioController.PlayAudio(BgmClip.menu);
         playerController.ReStart();
 
         RoadTile[] tiles = FindObjectsOfType<RoadTile>();
