@@ -68,6 +68,17 @@ public class JobsTests
         Run("release", "wait 0.02");
     }
 
+    /// <summary>
+    /// Starts the game with a pillar beside the player, to the side and ahead.
+    /// </summary>
+    private static void RunBesideAPillar(float side, float ahead)
+    {
+        Run("click StartGame", "wait 3.1");
+        Transform pillar = new GameObject("pillar").transform;
+        pillar.position = Player.position + new Vector3(side, ahead, 0);
+        RoadTile.columns.Add(pillar);
+    }
+
     [Fact]
     public void GameOpensOnTheMainMenuWithItsMusic()
     {
@@ -268,10 +279,7 @@ public class JobsTests
     [InlineData(-1, 90, "left")]
     public void ReleaseFacesTheSectorTheSwingEndedIn(float side, float degrees, string heading)
     {
-        Run("click StartGame", "wait 3.1");
-        Transform pillar = new GameObject("pillar").transform;
-        pillar.position = Player.position + new Vector3(side, 0.5f, 0);
-        RoadTile.columns.Add(pillar);
+        RunBesideAPillar(side, 0.5f);
         Swing(degrees);
         Assert.True(Flag(heading));
     }
@@ -279,10 +287,7 @@ public class JobsTests
     [Fact]
     public void PressingTwoUnitsOrMoreFromThePillarGrabsNothing()
     {
-        Run("click StartGame", "wait 3.1");
-        Transform pillar = new GameObject("pillar").transform;
-        pillar.position = Player.position + new Vector3(1, 2, 0);
-        RoadTile.columns.Add(pillar);
+        RunBesideAPillar(1, 2);
         Run("press", "wait 1");
         Assert.Equal(0, Arm());
     }
