@@ -34,7 +34,7 @@ public abstract class RoadTile : MonoBehaviour
     /// <summary>
     /// 生成砖块
     /// </summary>
-    protected abstract void InstanceTitle();
+    protected abstract void InstanceTile();
 
     protected virtual void HiddenTile()
     {
@@ -54,7 +54,7 @@ public abstract class RoadTile : MonoBehaviour
         // Spawns the next tile as soon as the player enters this one.
         if (collision.tag == "Player")
         {
-            InstanceTitle();
+            InstanceTile();
         }
     }
 

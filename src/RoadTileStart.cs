@@ -9,7 +9,7 @@ public class RoadTileStart : RoadTile
         base.HiddenTile();
     }
 
-    protected override void InstanceTitle()
+    protected override void InstanceTile()
     {
         GameObject g;
         if (wans.Count > 0)

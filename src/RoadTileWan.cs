@@ -9,7 +9,7 @@ public class RoadTileWan : RoadTile
         base.HiddenTile();
     }
 
-    protected override void InstanceTitle()
+    protected override void InstanceTile()
     {
         GameObject g;
 

@@ -8,7 +8,7 @@ public class RoadTileXie : RoadTile
         base.HiddenTile();
     }
 
-    protected override void InstanceTitle()
+    protected override void InstanceTile()
     {
         GameObject g;
         // Slanted tiles are always followed by a curve.

@@ -10,7 +10,7 @@ public class RoadTileZhi : RoadTile
         base.HiddenTile();
     }
 
-    protected override void InstanceTitle()
+    protected override void InstanceTile()
     {
         GameObject g;
         // Straight tiles are always followed by a curve, reused from the pool when possible.
