@@ -5,7 +5,7 @@ public enum Drection { up, down, left, right }
 
 public class PlayerAnim : MonoBehaviour
 {
-    private Transform silmTf;
+    private Transform slimTf;
     /// <summary>
     /// "die" is last so the loops that clear the direction flags skip it by stopping one short.
     /// </summary>
@@ -57,18 +57,18 @@ public class PlayerAnim : MonoBehaviour
         switch (drection)
         {
             case Drection.up:
-                silmTf.localEulerAngles = new Vector3(0, 0, 0);
+                slimTf.localEulerAngles = new Vector3(0, 0, 0);
                 break;
             case Drection.down:
-                silmTf.localEulerAngles = new Vector3(0, 0, 180);
+                slimTf.localEulerAngles = new Vector3(0, 0, 180);
                 break;
             case Drection.left:
-                silmTf.localEulerAngles = new Vector3(0, 0, 90 * 3);
+                slimTf.localEulerAngles = new Vector3(0, 0, 90 * 3);
                 break;
             case Drection.right:
                 // Right uses an X flip as well as the Z turn, mirroring the sprite instead of
                 // rotating it upside down.
-                silmTf.localEulerAngles = new Vector3(180, 0, 90);
+                slimTf.localEulerAngles = new Vector3(180, 0, 90);
                 break;
             default:
                 break;
@@ -81,6 +81,6 @@ public class PlayerAnim : MonoBehaviour
     private void Awake()
     {
         animator = GetComponentInChildren<Animator>();
-        silmTf = transform.Find("Slim");
+        slimTf = transform.Find("Slim");
     }
 }
