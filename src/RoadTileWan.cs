@@ -14,7 +14,7 @@ public class RoadTileWan : RoadTile
         GameObject g;
 
         //生成弯时随便生成一种弯
-        if (UnityEngine.Random.Range(0, 2) == 0)
+        if (Random.Range(0, 2) == 0)
         {
             if (zhis.Count > 0)
             {
@@ -49,7 +49,7 @@ public class RoadTileWan : RoadTile
 
         // With exactly two segments the next tile is mirrored.
         if (tilelength == 2)
-            g.transform.rotation = g.transform.rotation * Quaternion.Euler(0, 180, 0); ;
+            g.transform.rotation = g.transform.rotation * Quaternion.Euler(0, 180, 0);
     }
 
     protected override void Awake()

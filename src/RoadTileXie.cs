@@ -19,7 +19,7 @@ public class RoadTileXie : RoadTile
         }
         else
         {
-            g = Instantiate(game[UnityEngine.Random.Range(0, game.Length)]);
+            g = Instantiate(game[Random.Range(0, game.Length)]);
         }
 
         g.transform.position = interfaceTF.position;

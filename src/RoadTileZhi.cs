@@ -21,15 +21,15 @@ public class RoadTileZhi : RoadTile
         }
         else
         {
-            g = Instantiate(game[UnityEngine.Random.Range(0, game.Length)]);
+            g = Instantiate(game[Random.Range(0, game.Length)]);
         }
 
         g.transform.position = interfaceTF.position;
         g.transform.rotation = interfaceTF.rotation;
         g.SetActive(true);
         // Random mirroring gives the turn a random side.
-        if (UnityEngine.Random.Range(0, 2) > 0)
-            g.transform.rotation = g.transform.rotation * Quaternion.Euler(0, 180, 0); ;
+        if (Random.Range(0, 2) > 0)
+            g.transform.rotation = g.transform.rotation * Quaternion.Euler(0, 180, 0);
     }
 
     protected override void Awake()
