@@ -19,7 +19,7 @@ public class HandController : MonoBehaviour
     {
         // columns[0] is always the next pillar the player can grab.
         float dis = Vector3.Distance(playerTF.position, RoadTile.columns[0].position);
-        transform.position = RoadTile.columns[0].transform.position;
+        transform.position = RoadTile.columns[0].position;
         // Z is forced to 0 so the arm stays in the 2D plane.
         transform.position = new Vector3(transform.position.x, transform.position.y, 0);
 
