@@ -63,7 +63,7 @@ public class PlayerAnim : MonoBehaviour
                 slimTf.localEulerAngles = new Vector3(0, 0, 180);
                 break;
             case Drection.left:
-                slimTf.localEulerAngles = new Vector3(0, 0, 90 * 3);
+                slimTf.localEulerAngles = new Vector3(0, 0, 270);
                 break;
             case Drection.right:
                 // Right uses an X flip as well as the Z turn, mirroring the sprite instead of

@@ -40,7 +40,7 @@ public class RoadTileStart : RoadTile
         // Old pillars are cleared so the player cannot grab one from the previous run.
         columns.Clear();
         startTile.transform.position = new Vector3(0, -0.5f, 0);
-        startTile.transform.rotation = Quaternion.Euler(0, 0, 0);
+        startTile.transform.rotation = Quaternion.identity;
         // Activating triggers OnEnable, which picks a new random length.
         startTile.gameObject.SetActive(true);
     }
