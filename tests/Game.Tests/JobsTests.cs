@@ -6,7 +6,7 @@ using UnityEngine;
 using Xunit;
 
 /// <summary>
-/// One test a job of shared/JOBS.md, then the rules they rest on; each runs on a freshly loaded scene. The tests
+/// One test a job the game offers, then the rules they rest on; each runs on a freshly loaded scene. The tests
 /// share the game's static state, so they run one at a time in this one class.
 /// </summary>
 public class JobsTests
